@@ -1,0 +1,10 @@
+namespace HQ
+{
+	public partial class BadgingPage : ContentPage
+	{
+		public BadgingPage()
+		{
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace HQ
+{
+	public partial class ClientsPage : ContentPage
+	{
+		public ClientsPage()
+		{
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,8 @@
+#nullable disable
+using Microsoft.Maui.Controls;
+using HQApp.Framework.Data.Misc;
+
+namespace VELRINIX;
+
+public partial class PolygraphPage : ContentPage, IQueryAttributable {
+}

@@ -1,0 +1,9 @@
+namespace VELRINIX;
+
+public partial class FinalizePage : ContentPage
+{
+	public FinalizePage()
+	{
+		InitializeComponent();
+	}
+}

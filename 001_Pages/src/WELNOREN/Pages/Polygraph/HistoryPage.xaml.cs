@@ -1,0 +1,9 @@
+namespace VELRINIX;
+
+public partial class HistoryPage : ContentPage
+{
+	public HistoryPage()
+	{
+		InitializeComponent();
+	}
+}

@@ -1,0 +1,61 @@
+namespace TORSARIA;
+
+using System.Text.Json.Serialization;
+
+public class PlatformClass1
+{
+}
+
+/// <summary>
+/// Gets the questions for an exam defined by the iTestSeriesKey
+/// </summary>
+public class ExamQuestions : APIRequest<ExamQuestionsResult>
+{
+	[JsonInclude] public PrimaryKey TestSeriesKey;
+	[JsonInclude] public PrimaryKey LangKey;
+
+	/// <summary>
+	/// Constructor
+	/// </summary>
+	/// <param name="inTestSeriesKey"></param>
+	public ExamQuestions(PrimaryKey inTestSeriesKey, PrimaryKey inLangKey)
+    {
+		TestSeriesKey       = inTestSeriesKey;
+        LangKey             = inLangKey;
+    }
+
+    /// <summary>
+    /// API Controller
+    /// </summary>
+    public override string APIUri => "ExamQuestions";
+}
+
+/// <summary>
+/// Response for <see cref="ExamQuestions"/>
+/// </summary>
+public class ExamQuestionsResult : APIResponse
+{
+	#region Public Members
+
+	[JsonInclude] public PrimaryKey TestSeriesKey;
+
+	#endregion
+
+
+	/// <summary>
+	/// Default constructor
+	/// </summary>
+	[JsonConstructor]
+	public ExamQuestionsResult()
+	{
+	}
+
+	/// <summary>
+	/// Normal constructor
+	/// </summary>
+	/// <param name="inTestSeriesKey"></param>
+	public ExamQuestionsResult(PrimaryKey inTestSeriesKey)
+    {
+		TestSeriesKey = inTestSeriesKey;
+    }
+}

@@ -1,0 +1,20 @@
+using System.Text.Json.Serialization;
+
+namespace TORSARIA {
+    /// <summary>
+    /// Sets the time that a test begins.
+    /// </summary>
+    public class CheckInForExam : APIRequest<CheckInForExamResult> {
+
+        [JsonInclude]
+        public PrimaryKey TestSeriesKey;
+
+        [JsonInclude]
+        public PrimaryKey ExaminerKey;
+
+        public CheckInForExam(PrimaryKey inTestSeriesKey) {
+            this.TestSeriesKey = inTestSeriesKey;
+        }
+        public override string APIUri => "CheckInForExam";
+    }
+}

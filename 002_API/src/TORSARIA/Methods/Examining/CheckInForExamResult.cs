@@ -1,0 +1,28 @@
+using System;
+using System.Text.Json.Serialization;
+
+namespace TORSARIA {
+    public class CheckInForExamResult : APIResponse {
+        [JsonInclude]
+        public PrimaryKey TestSeriesKey;
+
+        [JsonInclude]
+        public bool CheckedIn;
+
+        [JsonInclude]
+        public string FailureReason;
+
+        [JsonInclude]
+        public DateTime CheckInTime; // in universal time
+
+        public CheckInForExamResult() {
+
+        }
+
+        [JsonConstructor]
+        public CheckInForExamResult(PrimaryKey inTestSeriesKey) {
+            TestSeriesKey = inTestSeriesKey;
+        }
+
+    }
+}
