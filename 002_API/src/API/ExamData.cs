@@ -3,7 +3,6 @@ namespace TORSARIA;
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Serialization;
-using static TORSARIA.GetPhotoList;
 using static Tests;
 
 /// <summary>
