@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using TORSARIA;
 
 using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.Controls;
 
 namespace HQApp
 {
@@ -120,6 +121,8 @@ namespace HQApp
       public CancellationToken? Cancellation { get; set; }
 
       public TimeSpan? Timeout { get; set; }
+
+      public bool ShowErrors { get; set; }
 
       public abstract void Start();
 
@@ -380,7 +383,12 @@ namespace HQApp
       {
         if( Error == null )
         {
-          return;
+          if( !ShowErrors )
+          {
+            return;
+          }
+          String lStatus = ( WebTask?.IsCompletedSuccessfully ?? false ) ? $"{(int)WebTask.Result.StatusCode} {WebTask.Result.StatusCode}" : "no answer";
+          Error = inFailed => Shell.Current?.CurrentPage?.DisplayAlert( "Request failed", $"{inFailed.APIUri}: {lStatus}", "OK" );
         }
         try
         {
@@ -488,34 +496,36 @@ namespace HQApp
       inRequest.Server = await ServerGroupToUse.GetCurrentServerAsync();
     }
 
-    public static bool StartRequest<T>( T inRequest, Action<T> inSuccess, Action<T> inError,
+    public static bool StartRequest<T>( T inRequest, Action<T> inSuccess, Action<T> inError = null,
                                         CancellationToken? inCancellationToken = null,
                                         bool? UseMainThread = null,
-                                        APIServer Server = null, APIServerGroup ServerGroup = null )
+                                        APIServer Server = null, APIServerGroup ServerGroup = null,
+                                        bool showErrors = true )
        where T : APIRequestBase
     {
       if( global == null )
       {
         return false;
       }
-      return global.Request( inRequest, inSuccess, inError, inCancellationToken, UseMainThread, Server, ServerGroup);
+      return global.Request( inRequest, inSuccess, inError, inCancellationToken, UseMainThread, Server, ServerGroup, showErrors );
     }
 
 
 
-    public bool Request<T>( T inRequest, Action<T> inSuccess, Action<T> inError,
+    public bool Request<T>( T inRequest, Action<T> inSuccess, Action<T> inError = null,
                             CancellationToken? inCancellationToken = null,
                             bool? UseMainThread = null,
-                            APIServer Server = null, APIServerGroup ServerGroup=null )
+                            APIServer Server = null, APIServerGroup ServerGroup=null,
+                            bool showErrors = true )
        where T : APIRequestBase
     {
       ComputeServer( inRequest, Server, ServerGroup );
-      return DoRequest( inRequest, inSuccess, inError, inCancellationToken, UseMainThread ) != null;
+      return DoRequest( inRequest, inSuccess, inError, inCancellationToken, UseMainThread, null, showErrors ) != null;
     }
 
     public bool DefaultWaitForEventProcessing { get; set; } = false;  //  default in case nullable version isn't passed
 
-    public static async Task<bool> StartRequestAsync<T>( T inRequest, Action<T> inSuccess, Action<T> inError,
+    public static async Task<bool> StartRequestAsync<T>( T inRequest, Action<T> inSuccess, Action<T> inError = null,
                                                          CancellationToken? inCancellationToken = null,
                                                          bool? UseMainThread = null,
                                                          APIServer Server = null, APIServerGroup ServerGroup = null,
@@ -534,7 +544,7 @@ namespace HQApp
     /// <summary>
     ///   Sends a request on a seperate thread
     /// </summary>
-    public async Task<bool> RequestAsync<T>( T inRequest, Action<T> inSuccess, Action<T> inError,
+    public async Task<bool> RequestAsync<T>( T inRequest, Action<T> inSuccess, Action<T> inError = null,
                                              CancellationToken? inCancellationToken = null,
                                              bool? UseMainThread = null,
                                              APIServer Server = null, APIServerGroup ServerGroup = null,
@@ -563,7 +573,8 @@ namespace HQApp
     private RequestEntry DoRequest<T>( T inRequest, Action<T> inSuccess, Action<T> inError,
                                        CancellationToken? inCancellationToken = null,
                                        bool? UseMainThread = null,
-                                       TimeSpan? inTimeout = null ) where T : APIRequestBase
+                                       TimeSpan? inTimeout = null,
+                                       bool inShowErrors = true ) where T : APIRequestBase
     {
       APIServer lServer = inRequest.Server;
       if( lServer == null )
@@ -590,6 +601,7 @@ namespace HQApp
       bool lUseMainThread = UseMainThread ?? DefaultMainThread;
       RequestEntry lRequest = lConstructor.Invoke( new object[] { inRequest, inSuccess, inError, inCancellationToken, lUseMainThread,
                                                                   inTimeout ?? inRequest.RequestTimeout } ) as RequestEntry;
+      lRequest.ShowErrors = inShowErrors;
       lock( mEntries )
       {
         mEntries.Add( lRequest );
