@@ -1,4 +1,4 @@
-namespace VELRINIX;
+namespace HQ;
 
 public partial class HistoryPage : ContentPage
 {

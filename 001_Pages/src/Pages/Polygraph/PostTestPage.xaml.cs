@@ -1,0 +1,9 @@
+namespace HQ;
+
+public partial class PostTestPage : ContentPage
+{
+	public PostTestPage()
+	{
+		InitializeComponent();
+	}
+}

@@ -1,0 +1,9 @@
+namespace HQ;
+
+public partial class PreTestPage : ContentPage
+{
+	public PreTestPage()
+	{
+		InitializeComponent();
+	}
+}

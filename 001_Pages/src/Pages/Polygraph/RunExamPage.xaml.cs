@@ -1,0 +1,9 @@
+namespace HQ;
+
+public partial class RunExamPage : ContentPage
+{
+	public RunExamPage()
+	{
+		InitializeComponent();
+	}
+}
