@@ -5,15 +5,56 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Layouts;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using TORSARIA;
+using HQApp;
 
 namespace HQ
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PolyStatsPage : ContentPage, IQueryAttributable
     {
+        private ListView statusList;
+        private ListView locationList;
+
+        public ObservableCollection<ExaminerStatsModel> ExaminerData { get; } = new ObservableCollection<ExaminerStatsModel>();
+
+        public ObservableCollection<LocationStatsModel> LocationData { get; } = new ObservableCollection<LocationStatsModel>();
+
         public PolyStatsPage()
         {
             InitializeComponent();
+            BindingContext = this;
+        }
+
+        public void ApplyQueryAttributes(IDictionary<string, object> query)
+        {
+            if (!query.ContainsKey("ExamDate"))
+                return;
+
+            DateTime examDate = (DateTime)query["ExamDate"];
+            Requester.StartRequest(new ExaminerStats() { ExamDate = examDate }, this.Update);
+            Requester.StartRequest(new LocationStats() { ExamDate = examDate }, this.Update);
+        }
+
+        void Update(ExaminerStats inRequest)
+        {
+            ExaminerData.Clear();
+            foreach (ExaminerStatsResult.ExaminerStatEntry stat in inRequest.Result.Stats ?? new List<ExaminerStatsResult.ExaminerStatEntry>())
+            {
+                ExaminerData.Add(new ExaminerStatsModel { ExaminerName = stat.ExaminerName, Status = stat.Status, Ready = stat.Ready, InProgress = stat.InProgress, Completed = stat.Completed });
+            }
+        }
+
+        void Update(LocationStats inRequest)
+        {
+            LocationData.Clear();
+            foreach (LocationStatsResult.LocationStatEntry stat in inRequest.Result.Stats ?? new List<LocationStatsResult.LocationStatEntry>())
+            {
+                LocationData.Add(new LocationStatsModel { LocationName = stat.LocationName, Scheduled = stat.Scheduled, Ready = stat.Ready, InProgress = stat.InProgress, Completed = stat.Completed });
+            }
         }
 
         private void InitializeComponent()
