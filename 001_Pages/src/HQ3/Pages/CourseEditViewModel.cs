@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Input;
 using TORSARIA;
-using TORSARIA.Tests;
+using static TORSARIA.Tests;
 using HQApp;
 using Microsoft.Maui.Controls;
 
@@ -127,43 +127,43 @@ namespace HQ.ViewModels
         public void LockedStatusChanged(ELockStatus inLocked)
         {
             // Check In button enabled status
-            this.CanCheckIn = (inLocked & ELockStatus.Phone1) == 0;
+            this.CanCheckIn = (inLocked & ELockStatus.eCheckedIn) == 0;
             OnPropertyChanged(nameof(CanCheckIn));
             (CheckInCmd as Command).ChangeCanExecute();
 
             // Pre Test button enabled status
-            this.CanPreTest = (inLocked & ELockStatus.Phone1) != 0;
+            this.CanPreTest = (inLocked & ELockStatus.eCheckedIn) != 0;
             OnPropertyChanged(nameof(CanPreTest));
             (PreTestCmd as Command).ChangeCanExecute();
 
             // Run Exam button enabled status
-            this.CanRunExam = (inLocked & ELockStatus.Phone2) != 0;
+            this.CanRunExam = (inLocked & ELockStatus.ePretestComplete) != 0;
             OnPropertyChanged(nameof(CanRunExam));
             (RunExamCmd as Command).ChangeCanExecute();
 
             // Post Test button enabled status
-            this.CanPostTest = (inLocked & ELockStatus.Phone3) != 0;
+            this.CanPostTest = (inLocked & ELockStatus.eExamComplete) != 0;
             OnPropertyChanged(nameof(CanPostTest));
             (PostTestCmd as Command).ChangeCanExecute();
 
             // Finalize Test button enabled status
-            this.CanFinalize = (inLocked & ELockStatus.Phone3) != 0;
+            this.CanFinalize = (inLocked & ELockStatus.eExamComplete) != 0;
             OnPropertyChanged(nameof(CanFinalize));
             (FinalizeCmd as Command).ChangeCanExecute();
 
-            this.CheckInImage = (inLocked & ELockStatus.Phone1) != 0 ? ImageSource.FromFile("confirm.png") : ImageSource.FromFile("login.png");
+            this.CheckInImage = (inLocked & ELockStatus.eCheckedIn) != 0 ? ImageSource.FromFile("confirm.png") : ImageSource.FromFile("login.png");
             OnPropertyChanged(nameof(CheckInImage));
 
-            this.PreTestImage = (inLocked & ELockStatus.Phone2) != 0 ? ImageSource.FromFile("confirm.png") : ImageSource.FromFile("login.png");
+            this.PreTestImage = (inLocked & ELockStatus.ePretestComplete) != 0 ? ImageSource.FromFile("confirm.png") : ImageSource.FromFile("login.png");
             OnPropertyChanged(nameof(PreTestImage));
 
-            this.RunExamImage = (inLocked & ELockStatus.Phone3) != 0 ? ImageSource.FromFile("confirm.png") : ImageSource.FromFile("login.png");
+            this.RunExamImage = (inLocked & ELockStatus.eExamComplete) != 0 ? ImageSource.FromFile("confirm.png") : ImageSource.FromFile("login.png");
             OnPropertyChanged(nameof(RunExamImage));
 
-            this.PostTestImage = (inLocked & ELockStatus.Phone4) != 0 ? ImageSource.FromFile("confirm.png") : ImageSource.FromFile("login.png");
+            this.PostTestImage = (inLocked & ELockStatus.ePostTestComplete) != 0 ? ImageSource.FromFile("confirm.png") : ImageSource.FromFile("login.png");
             OnPropertyChanged(nameof(PostTestImage));
 
-            this.FinalizeImage = (inLocked & ELockStatus.Finalized) != 0 ? ImageSource.FromFile("confirm.png") : ImageSource.FromFile("login.png");
+            this.FinalizeImage = (inLocked & ELockStatus.eComplete) != 0 ? ImageSource.FromFile("confirm.png") : ImageSource.FromFile("login.png");
             OnPropertyChanged(nameof(FinalizeImage));
 
             this.ManageExamPage?.UpdateUI(inLocked);

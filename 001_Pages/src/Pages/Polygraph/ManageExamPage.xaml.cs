@@ -79,7 +79,7 @@ namespace HQ
                 }
                 if (ManageExamData.CanFinalize)
                 {
-                    if ((inLocked & TORSARIA.Tests.ELockStatus.Locked) == 0)
+                    if ((inLocked & TORSARIA.Tests.ELockStatus.eComplete) == 0)
                     {
                         VisualStateManager.GoToState(finalizeBtn, "NextStep");
                     }

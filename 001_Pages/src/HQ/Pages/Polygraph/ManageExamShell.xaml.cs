@@ -15,6 +15,7 @@ public partial class ManageExamShell : Shell
         ManageExamData.LoadInitialData();
 
         Routing.RegisterRoute("CheckInPage", typeof(CheckInPage));
+        Routing.RegisterRoute("HistoryPage", typeof(HistoryPage));
 
         Routing.RegisterRoute("examManage", typeof(ManageExamPage));
     }
