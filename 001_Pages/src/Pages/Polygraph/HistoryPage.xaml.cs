@@ -1,9 +1,19 @@
+using HQ.ViewModels;
+
 namespace HQ;
 
-public partial class HistoryPage : ContentPage
+public partial class HistoryPage : ContentPage, IQueryAttributable
 {
 	public HistoryPage()
 	{
 		InitializeComponent();
+	}
+
+	public void ApplyQueryAttributes(IDictionary<string, object> query)
+	{
+		if (query.ContainsKey("ManageExamViewModel"))
+		{
+			BindingContext = query["ManageExamViewModel"] as ManageExamViewModel;
+		}
 	}
 }
