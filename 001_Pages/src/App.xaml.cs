@@ -18,7 +18,7 @@ public partial class App : Application
 
 	protected override async void OnStart()
 	{
-		await Requester.Instantiate(Requester.EUserType.Full, true);
+		await Requester.Instantiate(Requester.EUserType.eUser, true);
 		base.OnStart();
 	}
 
@@ -34,6 +34,7 @@ public partial class App : Application
 	private void LogoutComplete(Logout request)
 	{
 		HQUser.CurrentUser.LoggedIn = false;
+		Requester.LoggedOut();
 
 		if (Windows.Count > 0)
 			Windows[0].Page = new LoginPage();

@@ -19,7 +19,11 @@ public static class MauiProgram
 			})
 			.ConfigureLifecycleEvents(events =>
 			{
-
+#if ANDROID
+				events.AddAndroid(android => android.OnDestroy(activity => Logout()));
+#elif WINDOWS
+				events.AddWindows(windows => windows.OnClosed((window, args) => Logout()));
+#endif
 			});
 
 		return builder.Build();

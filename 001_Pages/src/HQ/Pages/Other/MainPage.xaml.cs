@@ -4,6 +4,7 @@ using Microsoft.Maui.Controls.Xaml;
 
 using TORSARIA;
 using HQApp;
+using Permissions = TORSARIA.Permissions;
 
 namespace HQ
 {
