@@ -41,7 +41,7 @@ namespace HQ.ViewModels
 
         public void ServerChanged(APIServerClone inServer)
         {
-            if (inServer.Original == null)
+            if (inServer.Original == null && !this.Primary.Contains(inServer) && !this.Support.Contains(inServer))
             {
                 if (inServer.ServerGroup == APIServerGroup.Primary)
                 {

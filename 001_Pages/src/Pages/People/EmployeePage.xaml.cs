@@ -1,0 +1,10 @@
+namespace HQ
+{
+	public partial class EmployeePage : ContentPage
+	{
+		public EmployeePage()
+		{
+			InitializeComponent();
+		}
+	}
+}
