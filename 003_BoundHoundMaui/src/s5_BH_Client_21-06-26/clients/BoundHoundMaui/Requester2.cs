@@ -419,6 +419,7 @@ namespace HQApp
       mEntries = new();
 
       mProcessor = new VALMEMEXThread( Run, "Requestor" );
+      global = this;  //  Run's health checks go through global
       mProcessor.Start();
     }
 
