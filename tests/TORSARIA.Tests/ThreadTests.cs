@@ -1,0 +1,109 @@
+using System.Diagnostics;
+using TORSARIA.App;
+using Xunit;
+
+namespace TORSARIA.LibraryTests;
+
+public class ThreadTests {
+	[Fact]
+	public void StartRunsTheWorkOnANamedThreadThatReportsRunning() {
+		using var inside = new ManualResetEventSlim();
+		using var release = new ManualResetEventSlim();
+		string name = null;
+		object received = null;
+		var t = new VALMEMEXThread(o => {
+			name = Thread.CurrentThread.Name;
+			received = o;
+			inside.Set();
+			release.Wait(10000);
+		}, "Scanner");
+		t.Start("payload");
+
+		Assert.True(inside.Wait(10000));
+		Assert.True(t.IsRunning);
+		release.Set();
+		Assert.True(t.Thread.Join(10000));
+		Assert.False(t.IsRunning);
+		Assert.Equal("Scanner", name);
+		Assert.Equal("payload", received);
+	}
+
+	[Fact]
+	public void WaitTimesOutUntilCancelWaitReleasesItOnce() {
+		using var t = new VALMEMEXThread(() => { }, "Idle");
+		t.CancelWait();
+		Assert.False(t.Wait(20));
+		t.CancelWait();
+		t.CancelWait();
+		Assert.True(t.Wait(20));
+		Assert.False(t.Wait(20));
+	}
+
+	static VALMEMEXThread StartWaitingLoop(string inName) {
+		using var ready = new ManualResetEventSlim();
+		VALMEMEXThread t = null;
+		t = new VALMEMEXThread(() => {
+			t.Wait(0);
+			ready.Set();
+			while (!t.Cancel)
+				t.Wait(60000);
+		}, inName);
+		t.Start();
+		Assert.True(ready.Wait(10000));
+		return t;
+	}
+
+	[Fact]
+	public void WaitForTerminationCancelsAndReleasesAWaitingThread() {
+		var t = StartWaitingLoop("Loop");
+		var watch = Stopwatch.StartNew();
+		t.WaitForTermination();
+		Assert.True(watch.Elapsed < TimeSpan.FromSeconds(5));
+		Assert.True(t.Cancel);
+		Assert.False(t.IsRunning);
+	}
+
+	[Fact]
+	public void SafeThreadCancelStopsEveryThreadAndSkipsNulls() {
+		var a = StartWaitingLoop("A");
+		var b = StartWaitingLoop("B");
+		var watch = Stopwatch.StartNew();
+		VALMEMEXThread.SafeThreadCancel(a, null, b);
+		VALMEMEXThread.SafeThreadCancel();
+		VALMEMEXThread.SafeThreadCancel(null);
+		Assert.True(watch.Elapsed < TimeSpan.FromSeconds(5));
+		Assert.False(a.IsRunning);
+		Assert.False(b.IsRunning);
+	}
+}
+
+[Collection("Requester")]
+public class ThreadErrorTests {
+	[Fact]
+	public void AnExceptionIsLoggedUnlessTheThreadWasCancelled() {
+		var saved = Logger.gLogger;
+		var log = new ListLogger();
+		Logger.gLogger = log;
+		try {
+			var failing = new VALMEMEXThread(() => throw new InvalidOperationException("broken"), "Failing");
+			failing.Start();
+			Assert.True(failing.Thread.Join(10000));
+			Assert.False(failing.IsRunning);
+
+			VALMEMEXThread cancelled = null;
+			cancelled = new VALMEMEXThread(() => {
+				cancelled.Cancel = true;
+				throw new OperationCanceledException();
+			}, "Cancelled");
+			cancelled.Start();
+			Assert.True(cancelled.Thread.Join(10000));
+
+			var line = Assert.Single(log.Lines, l => l.Message.StartsWith("Error while running thread"));
+			Assert.Equal(Logger.ELogLevel.eError, line.Level);
+			Assert.StartsWith("Error while running thread\r\nbroken\r\n", line.Message);
+			Assert.Equal("Failing", line.Thread);
+		} finally {
+			Logger.gLogger = saved;
+		}
+	}
+}
