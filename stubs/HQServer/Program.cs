@@ -6,11 +6,12 @@
 // changed, kept in memory only. The HQ server's requests need the login cookie (without it: 401, empty body).
 // The support station's requests need no login: a scan answers the first file put in the --scans folder that
 // no earlier scan answered; a document to sign comes back signed on the second check; SaveFile writes into
-// the --out folder.
+// the --out folder (both default to folders under the system's temporary folder).
 using System.IO.Compression;
 using System.Security.Claims;
 using System.Text;
 using System.Text.Json;
+using System.Text.Json.Serialization.Metadata;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Authentication.Cookies;
 using TORSARIA;
@@ -26,13 +27,18 @@ builder.Services.AddAuthentication(CookieAuthenticationDefaults.AuthenticationSc
 	options.Events.OnRedirectToAccessDenied = context => { context.Response.StatusCode = StatusCodes.Status403Forbidden; return Task.CompletedTask; };
 });
 builder.Services.AddAuthorization();
+// PersonDetail's constructor parameter (inKey) does not name its field: the request is made empty, then read into
+builder.Services.ConfigureHttpJsonOptions(options => options.SerializerOptions.TypeInfoResolver = new DefaultJsonTypeInfoResolver
+{
+	Modifiers = { info => { if (info.Type == typeof(PersonDetail)) info.CreateObject = () => new PersonDetail(null); } }
+});
 var app = builder.Build();
 app.UseAuthentication();
 app.UseAuthorization();
 
 Db db = JsonSerializer.Deserialize<Db>(File.ReadAllText(app.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "hqdata.json")), JsonSerializerOptions.Web);
-string scanDir = Directory.CreateDirectory(app.Configuration["scans"] ?? "scans").FullName;
-string outDir = Directory.CreateDirectory(app.Configuration["out"] ?? "out").FullName;
+string scanDir = Directory.CreateDirectory(app.Configuration["scans"] ?? Path.Combine(Path.GetTempPath(), "HQServer", "scans")).FullName;
+string outDir = Directory.CreateDirectory(app.Configuration["out"] ?? Path.Combine(Path.GetTempPath(), "HQServer", "out")).FullName;
 long nextKey = 90000;
 var scans = new Dictionary<string, Scan>();
 var taken = new HashSet<string>();
