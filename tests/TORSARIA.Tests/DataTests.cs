@@ -32,7 +32,7 @@ public class DataTests {
 			(u => u.Phone = new CPhone("555123456"), false, EError.eInvalidPhone, "Phone is invalid. "),
 			(u => u.Email = new CEmail("dana.hq.example"), false, EError.eInvalidEmail, "Email is invalid. "),
 			(u => u.Gender = "X", false, EError.eInvalidGender, "Gender is invalid"),
-			(u => { u.FirstName = null; u.SSN = null; }, false, EError.eInvalidFirstName | EError.eInvalidSSN, "First name is invalid. SSN is invalid. "),
+			(u => { u.FirstName = null; u.Gender = null; }, false, EError.eInvalidFirstName | EError.eInvalidGender, "First name is invalid. Gender is invalid"),
 		};
 		foreach (var (change, requirePassword, error, message) in cases) {
 			var user = Applicant();

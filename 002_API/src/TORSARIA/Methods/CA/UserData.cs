@@ -105,8 +105,8 @@ namespace TORSARIA {
                 hasError = true;
             }
             if (Gender != "M" && Gender != "F" && Gender != "U") {
-                error = EError.eInvalidGender;
-                errorMessage = "Gender is invalid";
+                error |= EError.eInvalidGender;
+                errorMessage += "Gender is invalid";
                 hasError = true;
             }
             return (!hasError, error, errorMessage);
