@@ -54,7 +54,7 @@ namespace HQ.ViewModels
         public PaymentViewModel()
         {
             this.MainPayment = new PaymentInfo();
-            this.MainPayment.Type = PaymentInfo.EPaymentType.Multiple;
+            this.MainPayment.Type = PaymentInfo.EPaymentType.eSplit;
             this.Payments = new ObservableCollection<PaymentInfo>();
             this.PrePayments = new ObservableCollection<PaymentInfo>();
 

@@ -351,7 +351,7 @@ public partial class PaymentPage : ContentPage, IQueryAttributable
             refNum.Text, comments.Text,
             DateTime.Now, isCopay.IsChecked);
 
-        if (pmt.Type == PaymentInfo.EPaymentType.CreditCard)
+        if (pmt.Type == PaymentInfo.EPaymentType.eCreditCard)
         {
             pmt.Fee = pmt.Amount * PaymentViewModel.CreditCardFeeRate;
             pmt.Amount = pmt.Amount - pmt.Fee.Value;
@@ -381,27 +381,27 @@ public partial class PaymentPage : ContentPage, IQueryAttributable
         get
         {
             if (paymentType == null)
-                return PaymentInfo.EPaymentType.Unknown;
+                return PaymentInfo.EPaymentType.eNone;
 
             switch (paymentType.SelectedIndex)
             {
                 case 0:
-                    return PaymentInfo.EPaymentType.Cash;
+                    return PaymentInfo.EPaymentType.eCash;
                 case 1:
-                    return PaymentInfo.EPaymentType.Check;
+                    return PaymentInfo.EPaymentType.eCheck;
                 case 2:
-                    return PaymentInfo.EPaymentType.CreditCard;
+                    return PaymentInfo.EPaymentType.eCreditCard;
                 case 3:
-                    return PaymentInfo.EPaymentType.ElectronicPayment;
+                    return PaymentInfo.EPaymentType.eVoucher;
                 case 4:
-                    return PaymentInfo.EPaymentType.Correction;
+                    return PaymentInfo.EPaymentType.eOther;
                 case 5:
-                    return PaymentInfo.EPaymentType.EscheatmentExam;
+                    return PaymentInfo.EPaymentType.eInvoice;
                 case 6:
-                    return PaymentInfo.EPaymentType.IncarceratedPayment;
+                    return PaymentInfo.EPaymentType.eSplit;
             }
 
-            return PaymentInfo.EPaymentType.Unknown;
+            return PaymentInfo.EPaymentType.eNone;
         }
     }
 
@@ -427,7 +427,7 @@ public partial class PaymentPage : ContentPage, IQueryAttributable
             GetPersonDetails(result.MainPayment.PaymentBy);
 
             // We need to separate this payment and the incarcerated payment so it is correct.
-            if (result.MainPayment.Type == PaymentInfo.EPaymentType.IncarceratedPayment)
+            if (result.MainPayment.Type == PaymentInfo.EPaymentType.eSplit)
             {
                 PaymentViewModel.MainPayment = result.MainPayment;
             }
@@ -603,7 +603,7 @@ public partial class PaymentPage : ContentPage, IQueryAttributable
         if (paymentFee == null)
             return;
 
-        if (this.PaymentType != PaymentInfo.EPaymentType.CreditCard)
+        if (this.PaymentType != PaymentInfo.EPaymentType.eCreditCard)
         {
             paymentFee.Text = "";
             return;
