@@ -585,7 +585,7 @@ public partial class PaymentPage : ContentPage, IQueryAttributable
 			return;
 		}
 
-        await Shell.Current.GoToAsync("..");        // back
+        await Shell.Current.GoToAsync("..", new Dictionary<string, object> { { "PaymentKey", inRequest.Result.PaymentKey } });        // back
     }
 
     private void paymentType_SelectedIndexChanged(object sender, EventArgs e)
