@@ -197,7 +197,7 @@ namespace HQ
             internal object LoadDataTemplate()
             {
                 ViewCell _rootcell0 = new ViewCell();
-                NameScope _scope0 = new NameScope();
+                INameScope _scope0 = new NameScope();
                 NameScope.SetNameScope(_rootcell0, _scope0);
                 MenuItem _property0 = new MenuItem();
                 _scope0.RegisterName("ec", _property0);
