@@ -14,6 +14,7 @@ public partial class HistoryPage : ContentPage, IQueryAttributable
 		if (query.ContainsKey("ManageExamViewModel"))
 		{
 			BindingContext = query["ManageExamViewModel"] as ManageExamViewModel;
+			historyList.ItemsSource = (BindingContext as ManageExamViewModel)?.HistoryData?.HistoricalExams;
 		}
 	}
 }
