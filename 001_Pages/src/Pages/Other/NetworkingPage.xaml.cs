@@ -83,6 +83,7 @@ namespace HQ
 		private async void saveBtn_Clicked(object sender, EventArgs e)
 		{
 			mViewModel.ActivateServers();
+			HQApp.Requester.CheckAllServerGroups();
 			await GoBack();
 		}
 
