@@ -19,9 +19,7 @@ public static class MauiProgram
 			})
 			.ConfigureLifecycleEvents(events =>
 			{
-#if ANDROID
-				events.AddAndroid(android => android.OnDestroy(activity => Logout()));
-#elif WINDOWS
+#if WINDOWS
 				events.AddWindows(windows => windows.OnClosed((window, args) => Logout()));
 #endif
 			});
