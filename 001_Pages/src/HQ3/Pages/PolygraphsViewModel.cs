@@ -53,6 +53,10 @@ namespace HQ.ViewModels
                 {
                     continue;
                 }
+                if (this.Exams.Any(e => e.TestSeriesKey == entry.TestSeriesKey))
+                {
+                    continue;
+                }
                 this.Exams.Add(new ExamData(entry));
             }
 
