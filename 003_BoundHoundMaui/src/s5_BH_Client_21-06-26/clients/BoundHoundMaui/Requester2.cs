@@ -71,7 +71,7 @@ namespace HQApp
     {
       String lPlatform = Microsoft.Maui.Devices.DeviceInfo.Platform.ToString();
       String lIdiom = Microsoft.Maui.Devices.DeviceInfo.Idiom.ToString();
-      foreach( APIServer server in inGroup )
+      foreach( APIServer server in inGroup.ToList() )
       {
         HealthCheck lRequest = new HealthCheck( "0", lPlatform, lIdiom );
         StartRequest( lRequest, inRequest => UpdateServer( inRequest, server, inGroup, ValidServerAction ),
