@@ -51,7 +51,6 @@ Location LocationOf(long key) => db.Locations.FirstOrDefault(l => l.Key == key);
 Exam ExamOf(Key k) => db.Exams.FirstOrDefault(x => x.Key == k?.Index);
 bool Has(Exam x, ELockStatus flag) => ((ELockStatus)x.Locked & flag) != 0;
 bool Live(Exam x) => !Has(x, ELockStatus.eCancelled | ELockStatus.eVoided | ELockStatus.eNoShow);
-decimal Due(Exam x) => x.Fee - x.Payments.Sum(p => p.Amount);
 Key K(long index, O owner) => index == 0 ? null : new Key(index, owner);
 
 void Post<T>(string uri, Func<T, object> answer, bool login = true)
@@ -138,8 +137,8 @@ Post<GetPaymentInfo>("GetPaymentInfo", r =>
 		{ PaymentKey = K(p.Key, O.ePayment), ChargeKey = K(x.Key, O.eTestSeries), Fee = p.Fee }).ToList();
 	return new GetPaymentInfoResult
 	{
-		ExamineePay = Due(x), IsCopay = x.Payments.Any(p => p.Copay), CreditCardFeeRate = db.CreditCardFeeRate,
-		MainPayment = new PaymentInfo(K(x.Person, O.ePerson), $"Exam {x.Key}", false) { PaymentKey = K(x.PaymentKey, O.ePayment), ChargeKey = K(x.Key, O.eTestSeries) },
+		ExamineePay = x.Fee, IsCopay = x.Payments.Any(p => p.Copay), CreditCardFeeRate = db.CreditCardFeeRate,
+		MainPayment = new PaymentInfo(K(x.Person, O.ePerson), $"Exam {x.Key}", false) { Type = PaymentInfo.EPaymentType.eSplit, PaymentKey = K(x.PaymentKey, O.ePayment), ChargeKey = K(x.Key, O.eTestSeries) },
 		Payments = payments.Where(p => p.DatePaid >= x.When.Date).ToList(),
 		PrePayments = payments.Where(p => p.DatePaid < x.When.Date).ToList()
 	};
