@@ -81,6 +81,15 @@ namespace HQTests
 			Assert.Equal( HttpStatusCode.OK, lExams.Result.StatusCode );
 			Assert.Equal( new long[] { 5001, 5002, 5003, 5004 }, lExams.Result.Exams.Select( e => e.TestSeriesKey.Index ) );
 			Assert.Equal( "Maria", lExams.Result.Exams[0].EmployeeFName );
+
+			// a success callback on the Requester's own thread starts the next request, which goes out as well
+			var lPerson = new TaskCompletionSource<PersonDetail>( TaskCreationOptions.RunContinuationsAsynchronously );
+			Assert.True( Requester.StartRequest( new ExamDetail( lExams.Result.Exams[0].TestSeriesKey ),
+			                                     r => Requester.StartRequest( new PersonDetail( r.Result.ExamineeKey ), p => lPerson.TrySetResult( p ),
+			                                                                  p => lPerson.TrySetException( new Exception( "PersonDetail failed" ) ) ) ) );
+			PersonDetail lDetail = await lPerson.Task.WaitAsync( TimeSpan.FromSeconds( 30 ) );
+			Assert.Equal( ( "Maria", "Santos" ), ( lDetail.Result.FirstName, lDetail.Result.LastName ) );
+			Assert.Equal( new[] { "555-0101" }, lDetail.Result.PhoneNums.Select( n => n.PhoneNumber ) );
 		}
 
 		[Fact]

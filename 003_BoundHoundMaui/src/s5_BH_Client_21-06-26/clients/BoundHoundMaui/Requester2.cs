@@ -453,7 +453,7 @@ namespace HQApp
         }
         lock( mEntries )
         {
-          foreach( RequestEntry request in mEntries )
+          foreach( RequestEntry request in mEntries.ToList() )  //  a callback on this thread may add a request
           {
             request.Process();
             if( request.State == RequestEntry.EState.eFinalized )
