@@ -11,7 +11,6 @@ using System.IO.Compression;
 using System.Security.Claims;
 using System.Text;
 using System.Text.Json;
-using System.Text.Json.Serialization.Metadata;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Authentication.Cookies;
 using TORSARIA;
@@ -27,11 +26,6 @@ builder.Services.AddAuthentication(CookieAuthenticationDefaults.AuthenticationSc
 	options.Events.OnRedirectToAccessDenied = context => { context.Response.StatusCode = StatusCodes.Status403Forbidden; return Task.CompletedTask; };
 });
 builder.Services.AddAuthorization();
-// PersonDetail's constructor parameter (inKey) does not name its field: the request is made empty, then read into
-builder.Services.ConfigureHttpJsonOptions(options => options.SerializerOptions.TypeInfoResolver = new DefaultJsonTypeInfoResolver
-{
-	Modifiers = { info => { if (info.Type == typeof(PersonDetail)) info.CreateObject = () => new PersonDetail(null); } }
-});
 var app = builder.Build();
 app.UseAuthentication();
 app.UseAuthorization();

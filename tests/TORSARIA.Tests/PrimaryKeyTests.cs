@@ -84,5 +84,12 @@ public class PrimaryKeyTests {
 
 		var request = JsonSerializer.Deserialize<GetContacts>(JsonSerializer.Serialize(new GetContacts(key), options), options);
 		Assert.Equal(key, request.Key);
+
+		// messages read through their constructor, whose parameters name the fields they set
+		foreach (object message in new object[] { new ExamQuestions(key, key), new ModifyQuestion(key), new PersonDetail(key), new SaveResponse(key),
+		                                          new SetExamLanguage(key, key), new SetPersonPhoto(key), new CheckInForExam(key), new CheckInForExamResult(key) }) {
+			string sent = JsonSerializer.Serialize(message, options);
+			Assert.Equal(sent, JsonSerializer.Serialize(JsonSerializer.Deserialize(sent, message.GetType(), options), options));
+		}
 	}
 }

@@ -17,11 +17,11 @@ public class ExamQuestions : APIRequest<ExamQuestionsResult>
 	/// <summary>
 	/// Constructor
 	/// </summary>
-	/// <param name="inTestSeriesKey"></param>
-	public ExamQuestions(PrimaryKey inTestSeriesKey, PrimaryKey inLangKey)
+	/// <param name="testSeriesKey"></param>
+	public ExamQuestions(PrimaryKey testSeriesKey, PrimaryKey langKey)
     {
-		TestSeriesKey       = inTestSeriesKey;
-        LangKey             = inLangKey;
+		TestSeriesKey       = testSeriesKey;
+        LangKey             = langKey;
     }
 
     /// <summary>

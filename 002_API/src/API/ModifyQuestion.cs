@@ -15,10 +15,10 @@ public class ModifyQuestion : APIRequest<ModifyQuestionResult>
 	/// <summary>
 	/// Constructor
 	/// </summary>
-	/// <param name="inTestSeriesKey"></param>
-	public ModifyQuestion(PrimaryKey inTestSeriesKey)
+	/// <param name="testSeriesKey"></param>
+	public ModifyQuestion(PrimaryKey testSeriesKey)
     {
-		TestSeriesKey = inTestSeriesKey;
+		TestSeriesKey = testSeriesKey;
     }
 
     /// <summary>

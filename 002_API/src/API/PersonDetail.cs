@@ -8,9 +8,9 @@ public class PersonDetail : APIRequest<PersonDetailResult>
 {
 	[JsonInclude] public PrimaryKey Key;
 
-	public PersonDetail(PrimaryKey inKey)
+	public PersonDetail(PrimaryKey key)
     {
-		Key = inKey;
+		Key = key;
     }
 
 	public override string APIUri => "PersonDetail";

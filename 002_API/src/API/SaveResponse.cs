@@ -18,9 +18,9 @@ public class SaveResponse : APIRequest<SaveResponseResult>
 
     #endregion
 
-    public SaveResponse(PrimaryKey inTestSeriesKey)
+    public SaveResponse(PrimaryKey testSeriesKey)
 	{
-		TestSeriesKey = inTestSeriesKey;
+		TestSeriesKey = testSeriesKey;
 	}
 
 	public override string APIUri => "SaveResponse";

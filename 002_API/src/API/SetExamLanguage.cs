@@ -14,10 +14,10 @@ public class SetExamLanguage : APIRequest<SetExamLanguageResult>
 
     #endregion
 
-    public SetExamLanguage(PrimaryKey inKey, PrimaryKey inLanguageKey)
+    public SetExamLanguage(PrimaryKey key, PrimaryKey languageKey)
     {
-		Key         = inKey;
-        LanguageKey = inLanguageKey;
+		Key         = key;
+        LanguageKey = languageKey;
     }
 
 	public override string APIUri => "SetExamLanguage";

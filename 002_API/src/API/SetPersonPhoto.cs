@@ -16,10 +16,10 @@ public class SetPersonPhoto : APIRequest<SetPersonPhotoResult>
    /// <summary>
    /// Constructor
    /// </summary>
-   /// <param name="inKey">Key of rider to update</param>
-    public SetPersonPhoto(PrimaryKey inKey)
+   /// <param name="key">Key of rider to update</param>
+    public SetPersonPhoto(PrimaryKey key)
     {
-		Key				= inKey;
+		Key				= key;
     }
 
    /// <summary>

@@ -12,8 +12,8 @@ namespace TORSARIA {
         [JsonInclude]
         public PrimaryKey ExaminerKey;
 
-        public CheckInForExam(PrimaryKey inTestSeriesKey) {
-            this.TestSeriesKey = inTestSeriesKey;
+        public CheckInForExam(PrimaryKey testSeriesKey) {
+            this.TestSeriesKey = testSeriesKey;
         }
         public override string APIUri => "CheckInForExam";
     }

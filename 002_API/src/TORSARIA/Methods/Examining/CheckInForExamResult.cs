@@ -15,11 +15,11 @@ namespace TORSARIA {
         [JsonInclude]
         public DateTime CheckInTime; // in universal time
 
+        [JsonConstructor]
         public CheckInForExamResult() {
 
         }
 
-        [JsonConstructor]
         public CheckInForExamResult(PrimaryKey inTestSeriesKey) {
             TestSeriesKey = inTestSeriesKey;
         }
