@@ -73,17 +73,22 @@ public class LoggerTests {
 		}) { Name = "Worker" };
 		thread.Start();
 		thread.Join();
+		var other = new Thread(() => named.Log("fourth")) { Name = "Other" };
+		other.Start();
+		other.Join();
 
 		string namedFile = $@"{dir}\HQ {DateTime.Today:yyyy-MM-dd} Worker.log";
 		string unnamedFile = $@"{dir}\HQ2 {DateTime.Today:yyyy-MM-dd}.log";
+		string otherFile = $@"{dir}\HQ {DateTime.Today:yyyy-MM-dd} Other.log";
 		try {
 			string[] lines = ReadShared(namedFile);
 			Assert.Equal(2, lines.Length);
 			Assert.Matches(@"^\d\d:\d\d:\d\d\.\d\d\tWarning\tfirst$", lines[0]);
 			Assert.EndsWith("\tDebug\tsecond", lines[1]);
 			Assert.Matches(@"^Worker\t\d\d:\d\d:\d\d\.\d\d\tError\tthird$", Assert.Single(ReadShared(unnamedFile)));
+			Assert.EndsWith("\tInfo\tfourth", Assert.Single(ReadShared(otherFile)));
 		} finally {
-			foreach (var f in new[] { namedFile, unnamedFile }) {
+			foreach (var f in new[] { namedFile, unnamedFile, otherFile }) {
 				try { File.Delete(f); } catch { }
 			}
 			try { Directory.Delete(dir); } catch { }

@@ -8,6 +8,7 @@ namespace TORSARIA.App
         private string mPrefix;
         private string mPath;
         private DateTime mCurrentDate;
+        private string mCurrentThread;
         private bool mUseThreadAsName;
         private StreamWriter mLogWriter;
 
@@ -50,7 +51,7 @@ namespace TORSARIA.App
                 {
                     if (mLogWriter != null)
                     {
-                        if (mCurrentDate != DateTime.Today)
+                        if (mCurrentDate != DateTime.Today || (mUseThreadAsName && mCurrentThread != inThread))
                         {
                             mLogWriter.Close();
                             mLogWriter = null;
@@ -60,6 +61,7 @@ namespace TORSARIA.App
                     if (mLogWriter == null)
                     {
                         mCurrentDate = DateTime.Today;
+                        mCurrentThread = inThread;
 
                         string fileName = string.Format(@"{0}\{1}{2}{3:yyyy-MM-dd}{4}{5}.log",
                             mPath,
