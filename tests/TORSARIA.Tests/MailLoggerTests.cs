@@ -33,19 +33,20 @@ namespace HQTests
 		}
 
 		[Fact]
-		public async Task LogAccumulatorKeepsItsLinesUntilAWarningIsAmongThem()
+		public async Task LogAccumulatorMailsEachFullBatchThatHasAWarning()
 		{
 			var lLogger = new LogAccumulator( "HQ log", TimeSpan.Zero, inMaxCount: 2 );
 			lLogger.SetEmailOptions( "127.0.0.1", "status@hq.example", "admin@hq.example" );
 			lLogger.Log( "only information" );
-			lLogger.Debug( "nothing to send yet" );
+			lLogger.Debug( "nothing to send" );
 			lLogger.Log( "exam list loaded" );
 			lLogger.Warning( "examiner list empty" );
 
+			// the first batch of two had no warning: it is dropped
 			SmtpReceiver.Mail lMail = await mSmtp.Next();
 			Assert.Equal( "HQ log", lMail.Subject );
-			Assert.Matches( @"No Levels  Accumulated Logs:\r\n\r\n.*eGeneral .*only information\r\n.*eDebug .*nothing to send yet\r\n"
-			                + @".*eGeneral .*exam list loaded\r\n.*eWarning .*examiner list empty\r\n", lMail.Text );
+			Assert.Matches( @"No Levels  Accumulated Logs:\r\n\r\n.*eGeneral .*exam list loaded\r\n.*eWarning .*examiner list empty\r\n", lMail.Text );
+			Assert.DoesNotContain( "only information", lMail.Text );
 
 			lLogger.ImmediateSend = Logger.ELogLevel.eError;
 			lLogger.Error( "server gone" );

@@ -59,12 +59,14 @@ namespace TORSARIA.App
             StringBuilder buffer;
             lock (mLock)
             {
-                if (mCurCount == 0 || !WillSend)
+                if (mCurCount == 0)
                     return;
-                WillSend = false;
                 buffer = mBuffer;
                 mBuffer = new StringBuilder();
                 mCurCount = 0;
+                if (!WillSend)
+                    return;     // nothing at the minimum level for sending: these lines are dropped
+                WillSend = false;
             }
 
             string msg = $"Accumulated Logs:\r\n\r\n{buffer}";
