@@ -9,6 +9,7 @@ public class ExamRulesTests {
 	[InlineData(ELockStatus.eOpen, "Open")]
 	[InlineData(ELockStatus.eVoided | ELockStatus.eCancelled | ELockStatus.eComplete, "Voided")]
 	[InlineData(ELockStatus.eCancelled | ELockStatus.eComplete, "Cancelled")]
+	[InlineData(ELockStatus.eNoShow, "No Show")]
 	[InlineData(ELockStatus.eExamStarted, "Complete")]
 	[InlineData(ELockStatus.eOffline | ELockStatus.ePostTestComplete, "Offline")]
 	[InlineData(ELockStatus.ePostTestComplete | ELockStatus.eExamComplete | ELockStatus.eCheckedIn, "Posttest Complete")]

@@ -870,6 +870,7 @@ namespace TORSARIA {
 				return CTranslator.TranslateInternal(ELockStatus.eOpen, "Open", null);
 			if ((inStatus & ELockStatus.eVoided) != 0) return CTranslator.TranslateInternal(ELockStatus.eVoided, "Voided", null);
 			if ((inStatus & ELockStatus.eCancelled) != 0) return CTranslator.TranslateInternal(ELockStatus.eCancelled, "Cancelled", null);
+			if ((inStatus & ELockStatus.eNoShow) != 0) return CTranslator.TranslateInternal(ELockStatus.eNoShow, "No Show", null);
 			if ((inStatus & ELockStatus.eComplete) != 0) return CTranslator.TranslateInternal(ELockStatus.eComplete, "Complete", null);
 			if ((inStatus & ELockStatus.eOffline) != 0) return CTranslator.TranslateInternal(ELockStatus.eOffline, "Offline", null);
 			if ((inStatus & ELockStatus.ePostTestComplete) != 0) return CTranslator.TranslateInternal(ELockStatus.ePostTestComplete, "Posttest Complete", null);
