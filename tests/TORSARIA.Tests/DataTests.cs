@@ -20,6 +20,7 @@ public class DataTests {
 			FirstName = "A", LastName = "B", DOB = DateTime.Today.AddYears(-119), SSN = "123-45-6789", Gender = "U",
 			Phone = new CPhone(""), Email = new CEmail(null), Address = new CAddress(null, null, null, null), Password = "abcd",
 		}.Validate(true));
+		Assert.Equal((true, EError.eNone, ""), new UserData { FirstName = "A", LastName = "B", DOB = DateTime.Today.AddYears(-30), SSN = "123456789", Gender = "M" }.Validate(false));
 
 		var cases = new (Action<UserData> Change, bool RequirePassword, EError Error, string Message)[] {
 			(u => u.FirstName = "", false, EError.eInvalidFirstName, "First name is invalid. "),

@@ -86,19 +86,19 @@ namespace TORSARIA {
                     hasError = true;
                 }
             }
-            var PhoneValidation = Phone.Validate();
+            var PhoneValidation = (Phone ?? new CPhone(null)).Validate();     // none given: as an empty one
             if (!PhoneValidation.pass) {
                 error |= PhoneValidation.error;
                 errorMessage += PhoneValidation.errorMessage;
                 hasError = true;
             }
-            var EmailValidation = Email.Validate();
+            var EmailValidation = (Email ?? new CEmail(null)).Validate();
             if (!EmailValidation.pass) {
                 error |= EmailValidation.error;
                 errorMessage += EmailValidation.errorMessage;
                 hasError = true;
             }
-            var AddressValidation = Address.Validate();
+            var AddressValidation = (Address ?? new CAddress(null, null, null, null)).Validate();
             if (!AddressValidation.pass) {
                 error |= AddressValidation.error;
                 errorMessage += AddressValidation.errorMessage;
