@@ -69,7 +69,7 @@ namespace TORSARIA {
             
             if (DeviceInfo.Platform == DevicePlatform.WinUI) {
                 if (ProcID != 0) {
-                    var existingProcessByID = Process.GetProcessById(ProcID);
+                    var existingProcessByID = Process.GetProcesses().FirstOrDefault(p => p.Id == ProcID);  // null once it is gone
                     if (existingProcessByID != null && !existingProcessByID.HasExited) {
                         return;
                     } else {
