@@ -568,7 +568,7 @@ public partial class PaymentPage : ContentPage, IQueryAttributable
         };
 
         bool done = await Requester.StartRequestAsync(request, Update, Error);
-        return true;
+        return done;    // a request that was not started calls neither Update nor Error
 	}
 
     void Error(SetPaymentInfo inRequest)
