@@ -76,7 +76,8 @@ namespace HQ
                 { "ShowCurrentDateOnly", ShowCurrentDateOnly },
                 { "ShowReviewedExams", ShowReviewedExams }
             };
-            _ = Shell.Current.GoToAsync("..", args);
+            // the page is already being left: once that is done, hand the options to the exam list if it is the page shown
+            Dispatcher.Dispatch(() => (Shell.Current.CurrentPage as PolygraphPage)?.ApplyQueryAttributes(args));
             base.OnDisappearing();
         }
 
