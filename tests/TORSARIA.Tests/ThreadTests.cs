@@ -11,7 +11,7 @@ public class ThreadTests {
 		using var release = new ManualResetEventSlim();
 		string name = null;
 		object received = null;
-		var t = new VALMEMEXThread(o => {
+		var t = new CancellableThread(o => {
 			name = Thread.CurrentThread.Name;
 			received = o;
 			inside.Set();
@@ -30,7 +30,7 @@ public class ThreadTests {
 
 	[Fact]
 	public void WaitTimesOutUntilCancelWaitReleasesItOnce() {
-		using var t = new VALMEMEXThread(() => { }, "Idle");
+		using var t = new CancellableThread(() => { }, "Idle");
 		t.CancelWait();
 		Assert.False(t.Wait(20));
 		t.CancelWait();
@@ -39,10 +39,10 @@ public class ThreadTests {
 		Assert.False(t.Wait(20));
 	}
 
-	static VALMEMEXThread StartWaitingLoop(string inName) {
+	static CancellableThread StartWaitingLoop(string inName) {
 		using var ready = new ManualResetEventSlim();
-		VALMEMEXThread t = null;
-		t = new VALMEMEXThread(() => {
+		CancellableThread t = null;
+		t = new CancellableThread(() => {
 			t.Wait(0);
 			ready.Set();
 			while (!t.Cancel)
@@ -68,9 +68,9 @@ public class ThreadTests {
 		var a = StartWaitingLoop("A");
 		var b = StartWaitingLoop("B");
 		var watch = Stopwatch.StartNew();
-		VALMEMEXThread.SafeThreadCancel(a, null, b);
-		VALMEMEXThread.SafeThreadCancel();
-		VALMEMEXThread.SafeThreadCancel(null);
+		CancellableThread.SafeThreadCancel(a, null, b);
+		CancellableThread.SafeThreadCancel();
+		CancellableThread.SafeThreadCancel(null);
 		Assert.True(watch.Elapsed < TimeSpan.FromSeconds(5));
 		Assert.False(a.IsRunning);
 		Assert.False(b.IsRunning);
@@ -85,13 +85,13 @@ public class ThreadErrorTests {
 		var log = new ListLogger();
 		Logger.gLogger = log;
 		try {
-			var failing = new VALMEMEXThread(() => throw new InvalidOperationException("broken"), "Failing");
+			var failing = new CancellableThread(() => throw new InvalidOperationException("broken"), "Failing");
 			failing.Start();
 			Assert.True(failing.Thread.Join(10000));
 			Assert.False(failing.IsRunning);
 
-			VALMEMEXThread cancelled = null;
-			cancelled = new VALMEMEXThread(() => {
+			CancellableThread cancelled = null;
+			cancelled = new CancellableThread(() => {
 				cancelled.Cancel = true;
 				throw new OperationCanceledException();
 			}, "Cancelled");

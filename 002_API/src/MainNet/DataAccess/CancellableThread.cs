@@ -3,7 +3,7 @@ using System.Threading;
 using Microsoft.Maui.Controls;
 
 namespace TORSARIA {
-    public class VALMEMEXThread : IDisposable {
+    public class CancellableThread : IDisposable {
         protected volatile bool mRunning;
         protected volatile bool mCancelThread;
         protected ThreadStart mThreadStart;
@@ -14,17 +14,17 @@ namespace TORSARIA {
         protected bool mUseObject;
         protected object mObject;
 
-        protected VALMEMEXThread() {
+        protected CancellableThread() {
 
         }
 
-        public VALMEMEXThread(ThreadStart inTS, string inName) {
+        public CancellableThread(ThreadStart inTS, string inName) {
             mThreadStart = inTS;
             mThread = new Thread(new ThreadStart(RunThread));
             Setup(inName);
         }
 
-        public VALMEMEXThread(ParameterizedThreadStart inTS, string inName) {
+        public CancellableThread(ParameterizedThreadStart inTS, string inName) {
             mParamThreadStart = inTS;
             mThread = new Thread(new ParameterizedThreadStart(RunThreadParam));
             Setup(inName);
@@ -131,7 +131,7 @@ namespace TORSARIA {
             }
         }
 
-        public static void SafeThreadCancel(params VALMEMEXThread[] inThreads) {
+        public static void SafeThreadCancel(params CancellableThread[] inThreads) {
             if (inThreads == null || inThreads.Length == 0) return;
             // -- cancel first
             foreach (var t in inThreads) {

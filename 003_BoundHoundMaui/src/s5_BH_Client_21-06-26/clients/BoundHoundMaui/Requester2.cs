@@ -27,7 +27,7 @@ namespace HQApp
     public static Requester global;
 
     /// <summary>
-    ///   Instantiates the Requester and VALMEMEX service
+    ///   Instantiates the Requester and its request thread
     /// </summary>
     public static async Task Instantiate( EUserType inUserType,
                                           bool inDefaultUseMainThread = true,
@@ -408,7 +408,7 @@ namespace HQApp
 
     private EUserType mUserType;
     private List<RequestEntry> mEntries;
-    private VALMEMEXThread mProcessor;
+    private CancellableThread mProcessor;
 
     public bool DefaultMainThread { get; set; } = true;  //  default in case nullable version isn't passed
 
@@ -418,7 +418,7 @@ namespace HQApp
       mUserType = inUserType;
       mEntries = new();
 
-      mProcessor = new VALMEMEXThread( Run, "Requestor" );
+      mProcessor = new CancellableThread( Run, "Requestor" );
       global = this;  //  Run's health checks go through global
       mProcessor.Start();
     }
