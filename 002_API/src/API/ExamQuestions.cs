@@ -2,10 +2,6 @@ namespace TORSARIA;
 
 using System.Text.Json.Serialization;
 
-public class PlatformClass1
-{
-}
-
 /// <summary>
 /// Gets the questions for an exam defined by the iTestSeriesKey
 /// </summary>
