@@ -249,9 +249,9 @@ namespace TORSARIA.App
 
                 lock (this)
                 {
-                    StreamWriter mLogWriter = new StreamWriter(fileName, true);
-                    mLogWriter.WriteLine(debugLine);
-                    mLogWriter.Close();
+                    StreamWriter logWriter = new StreamWriter(fileName, true);
+                    logWriter.WriteLine(debugLine);
+                    logWriter.Close();
                 }
             }
             catch
