@@ -60,7 +60,7 @@ namespace TORSARIA.App
         {
             if (mTimer != null)
             {
-                mTimer?.Change(-1, -1);
+                mTimer?.Change(Timeout.Infinite, Timeout.Infinite);
                 mTimer.Dispose();
                 mTimer = null;
             }
