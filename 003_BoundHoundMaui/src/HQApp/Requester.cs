@@ -335,7 +335,7 @@ namespace HQApp
               result.StatusCode = WebTask.Result.StatusCode;
               result.Server = Request.Server;
 
-              ( Request ).Result = result;
+              Request.Result = result;
             }
 
             if( WebTask.IsCompletedSuccessfully && ReadingTask.IsCompletedSuccessfully )
@@ -481,7 +481,7 @@ namespace HQApp
       {
         return;
       }
-      var ServerGroupToUse = ServerGroup ?? (inRequest.ServerGroup) ?? APIServerGroup.Primary;
+      var ServerGroupToUse = ServerGroup ?? inRequest.ServerGroup ?? APIServerGroup.Primary;
       inRequest.Server = ServerGroupToUse.GetCurrentServer();
     }
 
@@ -493,7 +493,7 @@ namespace HQApp
       {
         return;
       }
-      var ServerGroupToUse = ServerGroup ?? (inRequest.ServerGroup ) ?? APIServerGroup.Primary;
+      var ServerGroupToUse = ServerGroup ?? inRequest.ServerGroup ?? APIServerGroup.Primary;
       inRequest.Server = await ServerGroupToUse.GetCurrentServerAsync();
     }
 
