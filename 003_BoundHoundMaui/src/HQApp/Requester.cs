@@ -218,12 +218,12 @@ namespace HQApp
 
       protected Uri RequestUri( APIRequestBase inRequest )
       {
-        String BaseUrl = inRequest.APIUri;
-        if( BaseUrl.StartsWith( '/' ) )
+        String lAPIUri = inRequest.APIUri;
+        if( lAPIUri.StartsWith( '/' ) )
         {
-          return new Uri( inRequest.Server.Address + "/api" + BaseUrl );
+          return new Uri( inRequest.Server.Address + "/api" + lAPIUri );
         }
-        return new Uri( inRequest.Server.Address + APIServerGroup.BaseURL + "/" + BaseUrl );
+        return new Uri( inRequest.Server.Address + APIServerGroup.BaseURL + "/" + lAPIUri );
       }
 
 
