@@ -108,8 +108,8 @@ public partial class LoginPage : ContentPage
 		{
 			HQApp.HQUser user = new HQApp.HQUser(inRequest.Result.Key!, inRequest.Result.FirstName!, inRequest.Result.LastName!, true);
 			user.Perms = inRequest.Result.Perms;
-			Task _t1 = SecureStorage.Default.SetAsync("Login_Agency", AgencyCode.Text);
-			Task _t2 = SecureStorage.Default.SetAsync("Login_Name", LoginName.Text);
+			_ = SecureStorage.Default.SetAsync("Login_Agency", AgencyCode.Text);
+			_ = SecureStorage.Default.SetAsync("Login_Name", LoginName.Text);
 			Application.Current!.Windows[0].Page = new AppShell();
 		}
 		else
