@@ -375,12 +375,5 @@ namespace HQ
                 return null;
             }
         }
-
-        private sealed partial class DashboardInfo
-        {
-            public DashboardInfo()
-            {
-            }
-        }
     }
 }
