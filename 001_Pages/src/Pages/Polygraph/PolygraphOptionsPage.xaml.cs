@@ -31,7 +31,7 @@ namespace HQ
         /// </summary>
         void SetDate(DateTime inDate, bool inUpdatePicker = true)
         {
-            ExamDate = (inDate);
+            ExamDate = inDate;
             if (inUpdatePicker) datePickerBtn.Date = ExamDate;
         }
 
@@ -50,7 +50,7 @@ namespace HQ
 
         void dateBackBtn_Clicked(object sender, EventArgs e)
         {
-            SetDate(ExamDate.AddDays(-1L));
+            SetDate(ExamDate.AddDays(-1));
         }
 
         void dateToday_Clicked(object sender, EventArgs e)
@@ -60,7 +60,7 @@ namespace HQ
 
         void dateForwardBtn_Clicked(object sender, EventArgs e)
         {
-            SetDate(ExamDate.AddDays(1L));
+            SetDate(ExamDate.AddDays(1));
         }
 
         void datePickerBtn_DateSelected(object sender, Microsoft.Maui.Controls.DateChangedEventArgs e)
@@ -83,15 +83,13 @@ namespace HQ
 
         public void ApplyQueryAttributes(IDictionary<string, object> query)
         {
-            DateTime? qDate;
-            qDate = query["ExamDate"] as DateTime?;
+            DateTime? qDate = query["ExamDate"] as DateTime?;
             if (qDate.HasValue)
             {
-                ExamDate = ((DateTime)qDate);
+                ExamDate = qDate.Value;
             }
             datePickerBtn.Date = ExamDate;
-            bool? qFlag;
-            qFlag = query["ShowReviewedExams"] as bool?;
+            bool? qFlag = query["ShowReviewedExams"] as bool?;
             if (qFlag.HasValue)
             {
                 ShowReviewedExams = qFlag.Value;
