@@ -46,7 +46,7 @@ namespace HQ
                 VisualStateManager.GoToState(checkInBtn, "Disabled");
                 if (ManageExamData.CanPreTest)
                 {
-                    if (!(ManageExamData.CanRunExam))
+                    if (!ManageExamData.CanRunExam)
                     {
                         VisualStateManager.GoToState(preTestBtn, "NextStep");
                     }
@@ -57,7 +57,7 @@ namespace HQ
                 }
                 if (ManageExamData.CanRunExam)
                 {
-                    if (!(ManageExamData.CanPostTest))
+                    if (!ManageExamData.CanPostTest)
                     {
                         VisualStateManager.GoToState(runExamBtn, "NextStep");
                     }
@@ -68,7 +68,7 @@ namespace HQ
                 }
                 if (ManageExamData.CanPostTest)
                 {
-                    if (!(ManageExamData.CanFinalize))
+                    if (!ManageExamData.CanFinalize)
                     {
                         VisualStateManager.GoToState(postTestBtn, "NextStep");
                     }
