@@ -2,7 +2,7 @@ using TORSARIA.Accounting;
 
 namespace HQ.ViewModels
 {
-    static class Extensions
+    static class PaymentExtensions
     {
         public static void ApplyPayment(this PaymentInfo inPaymentInfo)
         {
