@@ -248,8 +248,8 @@ namespace HQ.ViewModels
 
         public void LoadInitialData()
         {
-            ExamDetail inRequest = new ExamDetail(this.CurrentExam.TestSeriesKey);
-            Requester.StartRequest<ExamDetail>(inRequest, this.Update);
+            ExamDetail request = new ExamDetail(this.CurrentExam.TestSeriesKey);
+            Requester.StartRequest<ExamDetail>(request, this.Update);
 
             this.IsLoadingPhoto = true;
             OnPropertyChanged(nameof(IsLoadingPhoto));
