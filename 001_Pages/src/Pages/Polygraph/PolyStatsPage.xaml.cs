@@ -192,7 +192,7 @@ namespace HQ
             statsDataTemplatePhone.LoadTemplate = statsPhoneLoader.LoadDataTemplate;
             Resources.Add("statsDataTemplatePhone", statsDataTemplatePhone);
 
-            var statsDataTemplateSelector = new ExamDataTemplateSelector
+            var statsDataTemplateSelector = new StatDataTemplateSelector
             {
                 MainTemplate = statsDataTemplate,
                 PhoneTemplate = statsDataTemplatePhone
@@ -209,7 +209,7 @@ namespace HQ
             locsDataTemplatePhone.LoadTemplate = locsPhoneLoader.LoadDataTemplate;
             Resources.Add("locsDataTemplatePhone", locsDataTemplatePhone);
 
-            var locsDataTemplateSelector = new ExamDataTemplateSelector
+            var locsDataTemplateSelector = new LocsDataTemplateSelector
             {
                 MainTemplate = locsDataTemplate,
                 PhoneTemplate = locsDataTemplatePhone
