@@ -55,6 +55,9 @@ namespace HQTests
 			Assert.Same( lServer, APIServerGroup.Primary.Current );
 			Assert.True( lServer.Active );
 
+			// a server address that is no URL fails the request: its error callback runs
+			Assert.False( await Send( ExamsOfJune2(), new APIServer( "Typo", "hq server", true ) ) );
+
 			// a request with no server at all is not started
 			APIServerGroup.Support.Clear();
 			APIServerGroup.Support.Current = null;

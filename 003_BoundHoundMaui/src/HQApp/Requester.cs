@@ -353,6 +353,10 @@ namespace HQApp
             DoError( Request );
           }
         }
+        else
+        {
+          DoError( Request );
+        }
         ReadingTask = null;
         base.Complete();
       }
