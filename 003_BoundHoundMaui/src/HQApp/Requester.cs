@@ -460,7 +460,7 @@ namespace HQApp
           foreach( RequestEntry request in mEntries.ToList() )  //  a callback on this thread may add a request
           {
             request.Process();
-            if( request.State == RequestEntry.EState.eFinalized )
+            if( ( request.State == RequestEntry.EState.eFinalized ) || ( request.State == RequestEntry.EState.eError ) )
             {
               lFinished.Add( request );
             }
