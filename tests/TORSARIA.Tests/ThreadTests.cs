@@ -61,6 +61,25 @@ public class ThreadTests {
 		Assert.True(watch.Elapsed < TimeSpan.FromSeconds(5));
 		Assert.True(t.Cancel);
 		Assert.False(t.IsRunning);
+
+		// right after Start, before the thread has begun, it already counts as running
+		bool done = false;
+		var late = new LateThread(() => done = true);
+		late.Start();
+		late.WaitForTermination();
+		Assert.True(done);
+	}
+
+	/// <summary>
+	///   A thread that the system gets to only a little after Start.
+	/// </summary>
+	class LateThread : CancellableThread {
+		public LateThread(ThreadStart inTS) : base(inTS, "Late") { }
+
+		protected override void RunThread() {
+			Thread.Sleep(200);
+			base.RunThread();
+		}
 	}
 
 	[Fact]

@@ -62,6 +62,7 @@ namespace TORSARIA {
         protected virtual void Start(bool inUseObject, object inObject) {
             mUseObject = inUseObject;
             mObject = inObject;
+            mRunning = true;
             if (mUseObject) {
                 mThread.Start(mObject);
             } else {
