@@ -27,8 +27,8 @@ namespace TORSARIA.App
                 return;
             if (inFirstReport == null)
                 inFirstReport = DateTime.Now + mPeriod;
-            int wait = (int)(inFirstReport.Value - DateTime.Now).TotalSeconds * 1000;
-            int period = (int)mPeriod.TotalSeconds * 1000;
+            long wait = Math.Max(0, (long)(inFirstReport.Value - DateTime.Now).TotalMilliseconds);
+            long period = (long)mPeriod.TotalMilliseconds;
             mTimer = new Timer(TimerCallBack_SendLogs, null, wait, period);
         }
 
