@@ -55,13 +55,17 @@ namespace HQTests
 			await Task.Delay( 500 );
 			Assert.False( mSmtp.Waiting );
 
-			// timed, its first report already due: each period with a warning is mailed
+			// timed, its first report already due: each period with a warning is mailed, until it is closed
 			var lTimed = new LogAccumulator( "HQ timed", TimeSpan.FromMilliseconds( 300 ), inFirstReport: DateTime.Now.AddMinutes( -1 ) );
 			lTimed.SetEmailOptions( "127.0.0.1", "status@hq.example", "admin@hq.example" );
 			lTimed.Warning( "first period" );
 			Assert.Contains( "first period", ( await mSmtp.Next() ).Text );
 			lTimed.Warning( "second period" );
 			Assert.Contains( "second period", ( await mSmtp.Next() ).Text );
+			lTimed.Close();
+			lTimed.Warning( "after closing" );
+			await Task.Delay( 1000 );
+			Assert.False( mSmtp.Waiting );
 		}
 	}
 }

@@ -36,6 +36,11 @@ namespace TORSARIA.App
         public ELogLevel MinimumForSend { get; set; }
         public bool WillSend { get; set; }
 
+        public override void Close()
+        {
+            mTimer?.Dispose();
+        }
+
         protected void TimerCallBack_SendLogs(object o)
         {
             SendLogs();
