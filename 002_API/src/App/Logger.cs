@@ -249,7 +249,7 @@ namespace TORSARIA.App
 
                 lock (this)
                 {
-                    StreamWriter logWriter = new StreamWriter(fileName, true);
+                    using StreamWriter logWriter = new StreamWriter(fileName, true);
                     logWriter.WriteLine(debugLine);
                     logWriter.Close();
                 }
