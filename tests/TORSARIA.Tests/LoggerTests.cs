@@ -39,6 +39,10 @@ public class LoggerTests {
 		Assert.StartsWith("failed\r\nboom\r\n\r\n", log.Lines[3].Message);
 		Assert.Equal(2, log.Errors);
 
+		var bytes = new ListLogger();
+		bytes.Debug("scan", new byte[] { 0x0A, 0x01, 0xFF });
+		Assert.Equal("scan - 3 Bytes: 0A01FF", bytes.Messages.Single());
+
 		log.Active = false;
 		log.Error("inactive");
 		Assert.Equal(4, log.Lines.Count);

@@ -197,7 +197,7 @@ namespace TORSARIA.App
             StringBuilder bytesString = new StringBuilder(inMessage);
             bytesString.AppendFormat(" - {0} Bytes: ", inBytes.Length);
             foreach (byte b in inBytes)
-                bytesString.AppendFormat("{0:X}", b);
+                bytesString.AppendFormat("{0:X2}", b);
             Debug(bytesString.ToString());
         }
 
