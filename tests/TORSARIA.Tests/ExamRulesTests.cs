@@ -35,7 +35,8 @@ public class ExamRulesTests {
 		Assert.Equal("Unknown Code", DefInstCode((EInstCode)7));
 		Assert.Equal("Super Dampening", QuestionTypeName(EQuestionTypes.eExamSDampening));
 		Assert.Equal("Unknown Type", QuestionTypeName(EQuestionTypes.eMaxPretest));
-		Assert.Equal("Unknown", CheckIf(ETestDepCheckIf.ePassOrFail));
+		Assert.Equal(("Not Applicable", "Passed or Failed"), (CheckIf(ETestDepCheckIf.eNotApplicable), CheckIf(ETestDepCheckIf.ePassOrFail)));
+		Assert.Equal("Unknown", CheckIf((ETestDepCheckIf)7));
 		Assert.Equal("Can Process", FailureCode(EFailureCode.eCanProcess));
 		Assert.Equal("Rescheduled", Status(ESchPolyStatus.eRescheduled));
 		Assert.Equal("In Progess", Status(EExtClassStatus.eInProgress));

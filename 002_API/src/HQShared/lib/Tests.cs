@@ -534,6 +534,8 @@ namespace TORSARIA {
 			case ETestDepCheckIf.eNotAnswered: return CTranslator.TranslateInternal(ETestDepCheckIf.eNotAnswered, "Not Answered", null);
 			case ETestDepCheckIf.ePassed: return CTranslator.TranslateInternal(ETestDepCheckIf.ePassed, "Passed", null);
 			case ETestDepCheckIf.eFailed: return CTranslator.TranslateInternal(ETestDepCheckIf.eFailed, "Failed", null);
+			case ETestDepCheckIf.eNotApplicable: return CTranslator.TranslateInternal(ETestDepCheckIf.eNotApplicable, "Not Applicable", null);
+			case ETestDepCheckIf.ePassOrFail: return CTranslator.TranslateInternal(ETestDepCheckIf.ePassOrFail, "Passed or Failed", null);
 			}
 			return "Unknown";
 		}
