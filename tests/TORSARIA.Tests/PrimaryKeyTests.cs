@@ -71,6 +71,7 @@ public class PrimaryKeyTests {
 		Assert.Equal("12 | Scheduled Polygraph", new PrimaryKey(12, EOwner.eSchPolygraph).ToString());
 		Assert.Equal("Examiner", OwnerStr(EOwner.eTestExaminer));
 		Assert.Equal("Unknown", OwnerStr(EOwner.eUnknown));
+		Assert.All(Enum.GetValues<EOwner>().Where(o => o != EOwner.eUnknown), o => Assert.NotEqual("Unknown", OwnerStr(o)));
 		Assert.Equal("Unknown", OwnerStr((EOwner)12345));
 	}
 

@@ -349,6 +349,8 @@ public class PrimaryKey
                 return "Group Field";
             case EOwner.eGroupMember:
                 return "Group Member";
+            case EOwner.eGroupMemField:
+                return "Group Member Field";
             case EOwner.eHotListItem:
                 return "Hot list Item";
             case EOwner.eIncidentReport:
@@ -443,6 +445,8 @@ public class PrimaryKey
                 return "Skill Type";
             case EOwner.eStringLiteral:
                 return "String Literal";
+            case EOwner.eStudent:
+                return "Student";
             case EOwner.eTeleTester:
                 return "TeleTester";
             case EOwner.eTestLog:
