@@ -161,8 +161,9 @@ namespace TORSARIA.App
 
         public void AddPhoto(Photo photo)
         {
-            if (photos == null)
-                photos = new List<Photo>();
+            lock (this)
+                if (photos == null)
+                    photos = new List<Photo>();
 
             lock (photos)
                 photos.Add(photo);
