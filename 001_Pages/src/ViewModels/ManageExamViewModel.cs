@@ -147,7 +147,7 @@ namespace HQ.ViewModels
             (PostTestCmd as Command).ChangeCanExecute();
 
             // Finalize Test button enabled status
-            this.CanFinalize = (inLocked & ELockStatus.eExamComplete) != 0;
+            this.CanFinalize = (inLocked & ELockStatus.ePostTestComplete) != 0;
             OnPropertyChanged(nameof(CanFinalize));
             (FinalizeCmd as Command).ChangeCanExecute();
 
