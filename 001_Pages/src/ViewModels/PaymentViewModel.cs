@@ -123,6 +123,7 @@ namespace HQ.ViewModels
             this.Payments.Add(inPayment);
 
             this.OnPropertyChanged(nameof(this.PrePayments));
+            this.OnPropertyChanged(nameof(this.HasPrePayments));
             this.OnPropertyChanged(nameof(this.Payments));
 
             Recalculate();
