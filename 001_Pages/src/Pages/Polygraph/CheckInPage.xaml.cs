@@ -91,7 +91,7 @@ public partial class CheckInPage : ContentPage, IQueryAttributable
 			request.PhotoType = System.IO.Path.GetExtension(CheckInViewModel.PhotoFile);
 			request.Photo = new byte[info.Length];
 			request.PhotoDate = System.DateTime.Now;
-			System.IO.FileStream stream = info.OpenRead();
+			using System.IO.FileStream stream = info.OpenRead();
 			await stream.ReadExactlyAsync(request.Photo.AsMemory<byte>(0, (int)info.Length));
 			stream.Close();
 		}
@@ -99,7 +99,7 @@ public partial class CheckInPage : ContentPage, IQueryAttributable
 		{
 			System.IO.FileInfo info = new System.IO.FileInfo(CheckInViewModel.IDFile);
 			request.ID = new byte[info.Length];
-			System.IO.FileStream stream = info.OpenRead();
+			using System.IO.FileStream stream = info.OpenRead();
 			await stream.ReadExactlyAsync(request.ID.AsMemory<byte>(0, (int)info.Length));
 			stream.Close();
 		}
