@@ -321,8 +321,7 @@ namespace HQ.ViewModels
                 return;
             }
 
-            var ms = new System.IO.MemoryStream(inRequest.Result.Photo);
-            this.ExamineePhoto = ImageSource.FromStream(() => ms);
+            this.ExamineePhoto = ImageSource.FromStream(() => new System.IO.MemoryStream(inRequest.Result.Photo));
             OnPropertyChanged(nameof(ExamineePhoto));
         }
 
