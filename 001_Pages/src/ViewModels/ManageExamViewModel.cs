@@ -261,13 +261,19 @@ namespace HQ.ViewModels
             OnPropertyChanged(nameof(IsLoadingHistory));
 
             ExamHistory tempHistory = new ExamHistory(this.CurrentExam.EmployeeKey, this.CurrentExam.TestSeriesKey);
-            Requester.StartRequest<ExamHistory>(tempHistory, this.Update);
+            Requester.StartRequest<ExamHistory>(tempHistory, this.Update, this.Error);
         }
 
         void Error(GetPersonPhoto inRequest)
         {
             this.IsLoadingPhoto = false;
             OnPropertyChanged(nameof(IsLoadingPhoto));
+        }
+
+        void Error(ExamHistory inRequest)
+        {
+            this.IsLoadingHistory = false;
+            OnPropertyChanged(nameof(IsLoadingHistory));
         }
 
         public void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string name = "")
