@@ -405,8 +405,10 @@ public partial class PaymentPage : ContentPage, IQueryAttributable
         }
     }
 
-    void Error(GetPaymentInfo inRequest)
+    async void Error(GetPaymentInfo inRequest)
     {
+        await DisplayAlert("Payment Information Failed", "An error has occurred while loading the payment information.", "Cancel");
+        await Shell.Current.GoToAsync("..");        // back: no payment is taken against totals that did not load
     }
 
     void Update(GetPaymentInfo inRequest)
